@@ -5,7 +5,7 @@ using System.Linq;
 
 ///Дополнительные методы
 
-public class VLab
+public static class VLab
 {
     /// <summary>
     /// Searches the whole hierarchy, including inactive children and trans itself; returns the
@@ -59,7 +59,7 @@ public class VLab
     }
 
     ///Удаляет всех child'ов у трансформа, за исключением одного(если указан)
-    public static void DestroyAllChild(Transform trans, GameObject exceptObj = null)
+    public static void DestroyAllChild(this Transform trans, GameObject exceptObj = null)
     {
         // Collects the children first and then destroys them; Destroy takes effect at the end of
         // the frame, so childCount is unchanged during this method.
@@ -105,7 +105,7 @@ public class VLab
         }
     }
     ///Создает объект и дает ему Instantiate
-    public static GameObject SpawnObj(GameObject obj, Transform parent, Vector3 pos, Vector3 scale, bool isLocal)
+    public static GameObject SpawnObj(this GameObject obj, Transform parent, Vector3 pos, Vector3 scale, bool isLocal = true)
     {
         var go = GameObject.Instantiate(obj, parent);
         go.transform.localScale = scale;
@@ -133,7 +133,7 @@ public class VLab
 
 
     ///Выдает случайный элемент из списка
-    public static T RandomElement<T>(IList<T> list)
+    public static T RandomElement<T>(this IList<T> list)
     {
         if (list.Count >= 1)
         {
@@ -157,7 +157,7 @@ public class VLab
     }
 
     ///Меняет альфа-канал Color
-    public static Color Alpha(Color col, float alpha = 1.0f)
+    public static Color Alpha(this Color col, float alpha = 1.0f)
     {
         return new Color(col.r, col.g, col.b, alpha);
     }
