@@ -199,7 +199,7 @@ namespace Example
             var popupObj = Make("ads_popup", canvas);
             var popup = popupObj.AddComponent<VAdsPopup>();
             popup.messageText = MakeText("message", popupObj.transform);
-            MakeButton("ok_ads", popupObj.transform, -1, -1, null, "ok_ads");
+            MakeButton("ok_ads", popupObj.transform, -1, -1, popup.BtnOk, "ok_ads");
             MakeButton("no_ads", popupObj.transform, 1, -1, popup.BtnNo);
             popupObj.SetActive(false);
 

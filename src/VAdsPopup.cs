@@ -90,6 +90,20 @@ public class VAdsPopup : MonoBehaviour
         Time.timeScale = tempTimeScale;
         gameObject.SetActive(false);
     }
+    public void BtnOk()
+    {
+        VSound.Click();
+        if (typePopup == 2)
+        {
+            eventOk.OnNext(true);
+            return;
+        }
+        // The ad answers through getResult: a finished video confirms, any other answer closes.
+        getResult.Where(x => x == Ads.ShowResult.Finished).Take(1).Subscribe(_ => eventOk.OnNext(true)).AddTo(disPopup);
+        getResult.Where(x => x != Ads.ShowResult.Finished).Take(1).Subscribe(jn).AddTo(disPopup);
+        AdmobController.ShowRewardedVideo(getResult);
+    }
+
     public void BtnNo()
     {
         VSound.Click();
