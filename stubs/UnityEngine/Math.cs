@@ -109,7 +109,7 @@ namespace UnityEngine
     }
 
     [Serializable]
-    public struct Vector2Int : IEquatable<Vector2Int>
+    public struct Vector2Int
     {
         public int x;
         public int y;
@@ -119,16 +119,11 @@ namespace UnityEngine
             this.x = x;
             this.y = y;
         }
-
-        public bool Equals(Vector2Int other) => x == other.x && y == other.y;
-        public override bool Equals(object obj) => obj is Vector2Int v && Equals(v);
-        public override int GetHashCode() => HashCode.Combine(x, y);
-        public override string ToString() => "(" + x + ", " + y + ")";
     }
 
     // A rotation kept as a unit quaternion; Euler angles in degrees, applied z, then x, then y, as Unity does.
     [Serializable]
-    public struct Quaternion : IEquatable<Quaternion>
+    public struct Quaternion
     {
         public float x;
         public float y;
@@ -193,19 +188,10 @@ namespace UnityEngine
             // Rounding can give 360 for a tiny negative angle.
             return deg >= 360f ? 0f : deg;
         }
-
-        public bool Equals(Quaternion other) => x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z) && w.Equals(other.w);
-        public override bool Equals(object obj) => obj is Quaternion q && Equals(q);
-        public override int GetHashCode() => HashCode.Combine(x, y, z, w);
-
-        public override string ToString()
-        {
-            return "(" + Mathf.Format(x) + ", " + Mathf.Format(y) + ", " + Mathf.Format(z) + ", " + Mathf.Format(w) + ")";
-        }
     }
 
     [Serializable]
-    public struct Color : IEquatable<Color>
+    public struct Color
     {
         public float r;
         public float g;
@@ -247,19 +233,6 @@ namespace UnityEngine
                 default: return new Color(v, p, q);
             }
         }
-
-        public static bool operator ==(Color a, Color b) => a.Equals(b);
-        public static bool operator !=(Color a, Color b) => !a.Equals(b);
-
-        public bool Equals(Color other) => r.Equals(other.r) && g.Equals(other.g) && b.Equals(other.b) && a.Equals(other.a);
-        public override bool Equals(object obj) => obj is Color c && Equals(c);
-        public override int GetHashCode() => HashCode.Combine(r, g, b, a);
-
-        public override string ToString()
-        {
-            var ci = CultureInfo.InvariantCulture;
-            return "RGBA(" + r.ToString("F3", ci) + ", " + g.ToString("F3", ci) + ", " + b.ToString("F3", ci) + ", " + a.ToString("F3", ci) + ")";
-        }
     }
 
     [Serializable]
@@ -276,11 +249,6 @@ namespace UnityEngine
             this.y = y;
             this.width = width;
             this.height = height;
-        }
-
-        public override string ToString()
-        {
-            return "(x:" + Mathf.Format(x) + ", y:" + Mathf.Format(y) + ", width:" + Mathf.Format(width) + ", height:" + Mathf.Format(height) + ")";
         }
     }
 

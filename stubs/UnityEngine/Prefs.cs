@@ -136,11 +136,10 @@ namespace UnityEngine
         }
     }
 
-    // Log goes to stdout, warnings and errors to stderr.
+    // Log goes to stdout, errors to stderr.
     public static class Debug
     {
         public static void Log(object message) => Console.Out.WriteLine(message);
-        public static void LogWarning(object message) => Console.Error.WriteLine("Warning: " + message);
         public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
     }
 
