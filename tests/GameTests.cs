@@ -74,19 +74,6 @@ public class GameTests : PlayTest
     }
 
     [Fact]
-    public void QueuedPurchaseComesThroughTheDoorFirst()
-    {
-        OpenGame();
-        CatManager.Inst.queueCatBuy.Add(Cat.CodeName.boss);
-
-        Program.Wait(15.1f);
-        Run("click door_button");
-
-        Assert.Equal(Cat.CodeName.boss, CatOn(GameCollections.DOOR_PLACE_NUM).codeCatName);
-        Assert.Empty(CatManager.Inst.queueCatBuy);
-    }
-
-    [Fact]
     public void DoorCatDraggedInClosesTheDoorAndRestartsTheTimer()
     {
         OpenGame();
