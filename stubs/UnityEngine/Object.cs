@@ -46,11 +46,6 @@ namespace UnityEngine
             return RuntimeHelpers.GetHashCode(this);
         }
 
-        public override string ToString()
-        {
-            return name + " (" + GetType().Name + ")";
-        }
-
         static bool IsNull(Object o)
         {
             return ReferenceEquals(o, null) || o.destroyed;
@@ -84,11 +79,6 @@ namespace UnityEngine
                         return ct;
             }
             return null;
-        }
-
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return Instantiate(original, null);
         }
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object
