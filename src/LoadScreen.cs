@@ -53,10 +53,10 @@ public class LoadScreen : MonoBehaviour
         loadProgressSliderImage.rectTransform.anchoredPosition = Vector2.zero;
         // Moves the slider from 0 to the bar width minus its own width, so its right edge stops at
         // the bar's end.
-        loadProgressSliderImage.rectTransform.DOAnchorPosX(loadProgressImage.rectTransform.rect.width - loadProgressSliderImage.rectTransform.rect.width, timeLoading).SetEase(Ease.Linear);
+        loadProgressSliderImage.rectTransform.DOAnchorPosX(loadProgressImage.rectTransform.rect.width - loadProgressSliderImage.rectTransform.rect.width, timeLoading).SetEase(Ease.Linear).SetUpdate(true);
         // полоса прогресса в main
         loadProgressImage.fillAmount =0;
-        loadProgressImage.DOFillAmount(1, timeLoading).SetEase(Ease.Linear).OnComplete(() => isCanLoad = true);
+        loadProgressImage.DOFillAmount(1, timeLoading).SetEase(Ease.Linear).SetUpdate(true).OnComplete(() => isCanLoad = true);
         // Stays false until the fill tween finishes, which holds off scene activation.
         isCanLoad = false;
 

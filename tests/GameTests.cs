@@ -275,6 +275,11 @@ public class GameTests : PlayTest
     [Fact]
     public void LoadScreenOpensTheGameOnlyWhenTheBarIsFull()
     {
+        // Escape from the open shop leaves time stopped; the bar fills all the same.
+        OpenGame();
+        Run("wait 1.1", "click shop", "key escape", "wait 0.1");
+        Assert.Equal(0, Time.timeScale);
+
         var bar = Find<LoadScreen>("load_screen").loadProgressImage;
         Run("click play", "wait 1");
         Assert.Equal(0.5f, bar.fillAmount, 1);
