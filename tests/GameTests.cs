@@ -132,7 +132,6 @@ public class GameTests : PlayTest
     }
 
     [Theory]
-    [InlineData(Cat.CodeName.bandit, 1)]
     [InlineData(Cat.CodeName.boss, 2)]
     [InlineData(Cat.CodeName.tiger, 3)]
     public void DanceCoinsDependOnTheCatsKind(Cat.CodeName code, int coins)

@@ -1,4 +1,5 @@
-// Stand-in for the game's AdMob wrapper: no ad network here, so an interstitial only logs that it stood in.
+// Stand-in for the game's AdMob wrapper: no ad network here, so an interstitial only logs that it stood
+// in, and a rewarded video logs and reports Finished.
 using System;
 using UnityEngine;
 

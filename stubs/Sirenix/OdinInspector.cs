@@ -14,7 +14,6 @@ namespace Sirenix.OdinInspector
         }
     }
 
-    [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
     public class FoldoutGroupAttribute : Attribute
     {
         public FoldoutGroupAttribute(string groupName)

@@ -85,7 +85,7 @@ namespace UniRx
     sealed class LifetimeTrigger : MonoBehaviour
     {
         internal readonly RxSubject disabled = new RxSubject();
-        internal readonly CompositeDisposable destroyed = new CompositeDisposable();
+        internal readonly CompositeDisposable disposeOnDestroy = new CompositeDisposable();
         bool awake;
 
         internal static LifetimeTrigger Of(Component component)
@@ -102,7 +102,7 @@ namespace UniRx
         internal void End()
         {
             disabled.OnNext(Unit.Default);
-            destroyed.Dispose();
+            disposeOnDestroy.Dispose();
         }
 
         void Awake() => awake = true;

@@ -103,7 +103,7 @@ namespace UniRx
         public static T AddTo<T>(this T disposable, Component component) where T : IDisposable
         {
             if (component)
-                LifetimeTrigger.Of(component).destroyed.Add(disposable);
+                LifetimeTrigger.Of(component).disposeOnDestroy.Add(disposable);
             else
                 disposable.Dispose();
             return disposable;

@@ -4,7 +4,7 @@ using System;
 
 namespace UnityEngine
 {
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+    [AttributeUsage(AttributeTargets.Field)]
     public class HeaderAttribute : Attribute
     {
         public HeaderAttribute(string header)

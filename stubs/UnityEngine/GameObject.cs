@@ -279,6 +279,6 @@ namespace UnityEngine
             set => localPosition = new Vector3(value.x, value.y, localPosition.z);
         }
 
-        public Rect rect => new Rect(0, 0, sizeDelta.x, sizeDelta.y);
+        public Rect rect => new Rect { width = sizeDelta.x };
     }
 }

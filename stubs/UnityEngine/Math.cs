@@ -1,6 +1,5 @@
 // Stand-in for Unity's math value types: Vector2, Vector3, Vector2Int, Quaternion, Color, Rect, Mathf and Random.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -26,30 +25,17 @@ namespace UnityEngine
             return MathF.Sqrt(dx * dx + dy * dy);
         }
 
-        public static Vector2 Lerp(Vector2 a, Vector2 b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
-
         public static Vector2 LerpUnclamped(Vector2 a, Vector2 b, float t) => new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t);
 
         public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-        public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
         public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
-        public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
-        public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
-
-        // As Unity: equal when closer than 1e-5.
-        public static bool operator ==(Vector2 a, Vector2 b) => Distance(a, b) < 1e-5f;
-        public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
 
         // As Unity: a Vector3 drops z; a Vector2 gets z = 0.
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
 
         public bool Equals(Vector2 other) => x.Equals(other.x) && y.Equals(other.y);
-        public override bool Equals(object obj) => obj is Vector2 v && Equals(v);
-        public override int GetHashCode() => HashCode.Combine(x, y);
-
-        public override string ToString() => "(" + Mathf.Format(x) + ", " + Mathf.Format(y) + ")";
     }
 
     [Serializable]
@@ -80,8 +66,6 @@ namespace UnityEngine
         // Component by component product.
         public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
 
-        public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
-
         public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t)
         {
             return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
@@ -89,36 +73,14 @@ namespace UnityEngine
 
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-        public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
-        public static Vector3 operator *(float d, Vector3 a) => new Vector3(a.x * d, a.y * d, a.z * d);
-        public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
-
-        // As Unity: equal when closer than 1e-5.
-        public static bool operator ==(Vector3 a, Vector3 b) => Distance(a, b) < 1e-5f;
-        public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
 
         public bool Equals(Vector3 other) => x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z);
-        public override bool Equals(object obj) => obj is Vector3 v && Equals(v);
-        public override int GetHashCode() => HashCode.Combine(x, y, z);
-
-        public override string ToString()
-        {
-            return "(" + Mathf.Format(x) + ", " + Mathf.Format(y) + ", " + Mathf.Format(z) + ")";
-        }
     }
 
     [Serializable]
     public struct Vector2Int
     {
-        public int x;
-        public int y;
-
-        public Vector2Int(int x, int y)
-        {
-            this.x = x;
-            this.y = y;
-        }
     }
 
     // A rotation kept as a unit quaternion; Euler angles in degrees, applied z, then x, then y, as Unity does.
@@ -209,8 +171,6 @@ namespace UnityEngine
         public static Color white => new Color(1, 1, 1, 1);
         public static Color green => new Color(0, 1, 0, 1);
 
-        public static Color Lerp(Color a, Color b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
-
         public static Color LerpUnclamped(Color a, Color b, float t)
         {
             return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
@@ -238,18 +198,7 @@ namespace UnityEngine
     [Serializable]
     public struct Rect
     {
-        public float x;
-        public float y;
         public float width;
-        public float height;
-
-        public Rect(float x, float y, float width, float height)
-        {
-            this.x = x;
-            this.y = y;
-            this.width = width;
-            this.height = height;
-        }
     }
 
     public static class Mathf
@@ -263,9 +212,6 @@ namespace UnityEngine
         public static float Floor(float f) => MathF.Floor(f);
         public static int FloorToInt(float f) => (int)MathF.Floor(f);
         public static float Atan2(float y, float x) => MathF.Atan2(y, x);
-
-        // Two decimals, invariant culture: the format of the vectors' ToString.
-        internal static string Format(float f) => f.ToString("F2", CultureInfo.InvariantCulture);
     }
 
     public static class Random

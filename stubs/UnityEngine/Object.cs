@@ -51,7 +51,7 @@ namespace UnityEngine
             return ReferenceEquals(o, null) || o.destroyed;
         }
 
-        public static void Destroy(Object obj, float t = 0)
+        public static void Destroy(Object obj)
         {
             if (IsNull(obj) || obj.destroyPending)
                 return;

@@ -1,6 +1,7 @@
-// Stand-in for Unity's UI components (Image, Text, Button, CanvasGroup, Canvas), the pointer event
-// interfaces, assets (Sprite, AudioClip, Font, ScriptableObject), AudioSource and Resources. Nothing
-// is drawn or heard: the components hold the state that a renderer or mixer would read.
+// Stand-in for Unity's UI components (Image, Text, Button, CanvasGroup, Canvas), Camera, the pointer
+// event interfaces, RectTransformUtility, UnityEvent, assets (Sprite, AudioClip, Font,
+// ScriptableObject), AudioSource and Resources. Nothing is drawn or heard: the components hold the
+// state that a renderer or mixer would read.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -19,6 +20,8 @@ namespace UnityEngine
 
     public class AudioClip : Object
     {
+        // In seconds, from the WAV file's header.
+        internal float length;
     }
 
     public class Camera : Behaviour
@@ -56,21 +59,27 @@ namespace UnityEngine
         public bool mute;
         public float volume = 1;
 
-        public bool isPlaying { get; private set; }
+        bool playing;
+        float endTime;
+
+        // A looping source plays on; any other stops once its clip's length has passed, on the
+        // clock that ignores the time scale, as audio does.
+        public bool isPlaying => playing && (loop || Time.unscaledTime < endTime);
 
         public void Play()
         {
-            isPlaying = true;
+            playing = true;
+            endTime = Time.unscaledTime + (clip != null ? clip.length : 0);
         }
 
         public void Stop()
         {
-            isPlaying = false;
+            playing = false;
         }
 
         public void Pause()
         {
-            isPlaying = false;
+            playing = false;
         }
     }
 
@@ -102,9 +111,17 @@ namespace UnityEngine
         {
             var dir = Path.Combine(AppContext.BaseDirectory, "Resources", Path.GetDirectoryName(path));
             var name = Path.GetFileName(path);
-            if (!Directory.Exists(dir) || !Directory.EnumerateFiles(dir, name + ".*").Any())
+            var file = Directory.Exists(dir) ? Directory.EnumerateFiles(dir, name + ".*").FirstOrDefault() : null;
+            if (file == null)
                 return null;
-            return new T { name = name };
+            var asset = new T { name = name };
+            if (asset is AudioClip clip && file.EndsWith(".wav"))
+            {
+                // A PCM WAV header: bytes a second at 28, the data's size at 40.
+                var header = File.ReadAllBytes(file);
+                clip.length = BitConverter.ToInt32(header, 40) / (float)BitConverter.ToInt32(header, 28);
+            }
+            return asset;
         }
 
         public static T GetBuiltinResource<T>(string path) where T : Object, new()
