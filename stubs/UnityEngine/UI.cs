@@ -105,7 +105,8 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// A named blank clip for each file under the shipped Resources folder; null when absent.
+        /// A named clip, as long as its WAV's data, for each file under the shipped Resources folder;
+        /// null when absent.
         /// </summary>
         public static T Load<T>(string path) where T : Object, new()
         {
@@ -115,7 +116,7 @@ namespace UnityEngine
             if (file == null)
                 return null;
             var asset = new T { name = name };
-            if (asset is AudioClip clip && file.EndsWith(".wav"))
+            if (asset is AudioClip clip)
             {
                 // A PCM WAV header: bytes a second at 28, the data's size at 40.
                 var header = File.ReadAllBytes(file);
