@@ -107,8 +107,8 @@ namespace Example
             var canvas = Make("Canvas", null).transform;
             canvas.gameObject.AddComponent<Canvas>();
 
-            // Places are numbered by their index in the list, since CatManager passes an index as a
-            // place number; the door place (777) is not one of them.
+            // Places are numbered by their index in the list; the door place (777) is not one of
+            // them.
             var collections = Make("GameCollections", null).AddComponent<GameCollections>();
             var room = Make("room", canvas).transform;
             for (int i = 0; i < 8; i++)

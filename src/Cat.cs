@@ -173,6 +173,7 @@ public class Cat : MonoBehaviour
     {
         // Stopping by name works only because WarniningLeave starts the coroutine by name.
         StopCoroutine("CrtWarniningLeave");
+        DOTween.Kill(this.canvasGroup);
         this.canvasGroup.alpha = 1;
 
         var animName = this.idleAnimations.RandomElement();
@@ -191,6 +192,7 @@ public class Cat : MonoBehaviour
     void Dance()
     {
         StopCoroutine("CrtWarniningLeave");
+        DOTween.Kill(this.canvasGroup);
         this.canvasGroup.alpha = 1;
 
         var animName = this.danceAnimations.RandomElement();

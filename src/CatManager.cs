@@ -188,7 +188,7 @@ public class CatManager : MonoBehaviour
     {
         // Returns null when every place is taken.
         if (FindFreePlace() < 0) return null;
-        var cat = SpawnCat(code, FindFreePlace());
+        var cat = SpawnCat(code, GameCollections.Inst.places[FindFreePlace()].num);
         // The cat first occupies a free place so SetPlace has a place to swap from. It then moves
         // to the door place, and the free place gets the door place's previous occupant, or null.
         cat.SetPlace(Door.Inst.doorPlaceCat);

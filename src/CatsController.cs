@@ -94,12 +94,12 @@ public class CatsController : MonoBehaviour
         if (pl) 
         {
             isCanPlaceCat.Value = true;
-            selectCat.transform.DOMove(pl.transform.position, 0.2f);
+            selectCat.transform.DOMove(pl.transform.position, 0.2f).SetId(selectCat.id);
         }
         else
         {
             isCanPlaceCat.Value = false;
-            selectCat.transform.DOMove(v, 0.2f);
+            selectCat.transform.DOMove(v, 0.2f).SetId(selectCat.id);
         }
 
         isShowIndicatorPlace.Value = true;

@@ -91,7 +91,8 @@ public class GameMode : MonoBehaviour
             {
                 VSound.Click();
                 CatManager.Inst.SaveProgress();
-                // Progress is saved before the scene is swapped.
+                // Progress is saved before the scene is swapped; time runs again after a lose.
+                Time.timeScale = 1;
                 SceneManager.LoadScene("Main");
                 AdmobController.SceneLoading();
             }
@@ -99,7 +100,7 @@ public class GameMode : MonoBehaviour
 
         VButton.onClick.TakeUntilDisable(this)
             .Where(x => x.nameObject == "back_gamemode")
-            .Subscribe(_ => { SceneManager.LoadSceneAsync("Main");}).AddTo(this);
+            .Subscribe(_ => { Time.timeScale = 1; SceneManager.LoadSceneAsync("Main");}).AddTo(this);
 
         // конец игры
         MessageBroker.Default.Receive<MsgBase>()
@@ -162,6 +163,7 @@ public class GameMode : MonoBehaviour
     public void BtnRestart()
     {
         VSound.Click();
+        Time.timeScale = 1;
         SceneManager.LoadScene("Game");
         AdmobController.SceneLoading();
     }

@@ -51,8 +51,9 @@ public class VStateAnimator : MonoBehaviour
     public void Change()
     {
         int ind = Mathf.FloorToInt(stateValue.Value);
-        // Needs both stateList[ind] and stateList[ind+1]; values outside 0 to Count-1 are ignored,
-        // and so is the exact last index.
+        // The exact last index is the full weight of the last state, blended from the one before.
+        if (ind > 0 && stateValue.Value == stateList.Count - 1) ind--;
+        // Needs both stateList[ind] and stateList[ind+1]; values outside 0 to Count-1 are ignored.
         if (stateList.Count <= ind + 1 || stateValue.Value < 0)
         {
             return;
@@ -90,7 +91,7 @@ public class VStateAnimator : MonoBehaviour
     {
         // FindObjectsOfTypeAll also returns inactive objects and assets; activeInHierarchy keeps
         // only active ones.
-        var v = Resources.FindObjectsOfTypeAll<VStateAnimator>().ToList().Where(x => x.isScene = true).ToList().FindAll(x => x.nameObj == nameAnim && x.gameObject.activeInHierarchy);
+        var v = Resources.FindObjectsOfTypeAll<VStateAnimator>().ToList().Where(x => x.isScene == true).ToList().FindAll(x => x.nameObj == nameAnim && x.gameObject.activeInHierarchy);
         foreach (var item in v)
         {
             item.stateValue.Value = valueAnim;
@@ -100,7 +101,7 @@ public class VStateAnimator : MonoBehaviour
     ///Запустить анимацию
     public static void PlayAnima(string nameAnim, float time, float start, float end, Ease easy = Ease.Linear, bool isCurrentPos = true)
     {
-        var v = Resources.FindObjectsOfTypeAll<VStateAnimator>().ToList().Where(x => x.isScene = true).ToList().FindAll(x => x.nameObj == nameAnim && x.gameObject.activeInHierarchy);
+        var v = Resources.FindObjectsOfTypeAll<VStateAnimator>().ToList().Where(x => x.isScene == true).ToList().FindAll(x => x.nameObj == nameAnim && x.gameObject.activeInHierarchy);
         foreach (var item in v)
         {
             item.TweenAnimator(time, start, end, easy, isCurrentPos);
@@ -108,6 +109,6 @@ public class VStateAnimator : MonoBehaviour
     }
     public static VStateAnimator FindAnimator(string nameAnim)
     {
-        return Resources.FindObjectsOfTypeAll<VStateAnimator>().ToList().Where(x => x.isScene = true).ToList().FirstOrDefault(x => x.nameObj == nameAnim);
+        return Resources.FindObjectsOfTypeAll<VStateAnimator>().ToList().Where(x => x.isScene == true).ToList().FirstOrDefault(x => x.nameObj == nameAnim);
     }
 }

@@ -80,10 +80,10 @@ public static class VLab
     ///Случайное перемешивание списка
     public static void MixList(System.Collections.IList list)
     {
-        // Swaps each slot with any random slot.
+        // Swaps each slot with a random slot from it to the end, so every order is equally likely.
         for (int i = 0; i < list.Count; i++)
         {
-            int rand = UnityEngine.Random.Range(0, list.Count);
+            int rand = UnityEngine.Random.Range(i, list.Count);
             object tmp = list[i];
             list[i] = list[rand];
             list[rand] = tmp;

@@ -253,6 +253,12 @@ public class ComponentTests : PlayTest
     [Fact]
     public void StateAnimatorPlaysAndSetsByName()
     {
+        // A prefab asset of the same name, listed first, is not a scene animator.
+        var prefab = new GameObject("door_prefab");
+        Engine.MarkAsset(prefab);
+        var asset = prefab.AddComponent<VStateAnimator>();
+        asset.nameObj = "door";
+        asset.isScene = false;
         var door = MakeStates("door");
         var off = MakeStates("door");
         off.gameObject.SetActive(false);
@@ -272,7 +278,7 @@ public class ComponentTests : PlayTest
     [Theory]
     [InlineData(1.25f, 12.5f)] // 0.75 of state 1 and 0.25 of state 2
     [InlineData(-0.5f, 10f)]   // below 0: ignored
-    [InlineData(2f, 10f)]      // the last index (Count - 1): ignored
+    [InlineData(2f, 20f)]      // the last index (Count - 1): the last state
     public void StateAnimatorBlendsNeighbourStates(float value, float x)
     {
         var anim = MakeStates("lid");
@@ -432,6 +438,15 @@ public class ComponentTests : PlayTest
         VLab.MixList(list);
         Assert.NotEqual(Enumerable.Range(0, 10), list);
         Assert.Equal(Enumerable.Range(0, 10), list.OrderBy(v => v));
+        // Each order of three comes out as often as the others.
+        var orders = Enumerable.Range(0, 27000).Select(_ =>
+        {
+            var three = new List<int> { 0, 1, 2 };
+            VLab.MixList(three);
+            return string.Concat(three);
+        }).GroupBy(o => o).ToList();
+        Assert.Equal(6, orders.Count);
+        Assert.All(orders, o => Assert.InRange(o.Count(), 4300, 4700));
         Assert.Equal(list.ToHashSet(), Enumerable.Range(0, 100).Select(_ => list.RandomElement()).ToHashSet());
         Assert.Null(new List<string>().RandomElement());
         Assert.Equal(100, VLab.AngleForTwoPoint(new Vector2(0, 1), Vector2.zero, 10), 3);

@@ -59,6 +59,10 @@ public class GameTests : PlayTest
     {
         OpenGame();
         var door = Find<Door>("door");
+        // Place numbers need not follow the list: the door cat takes the first free place, not
+        // the place numbered by its index.
+        var places = GameCollections.Inst.places;
+        (places[0].num, places[3].num) = (3, 0);
 
         Program.Wait(CatManager.Inst.spawnCatTimer - 0.1f);
         Assert.False(door.doorBtn.gameObject.activeSelf);
@@ -70,6 +74,7 @@ public class GameTests : PlayTest
         Assert.Equal("door_4", door.doorImage.sprite.name);
         Assert.Equal(2, CatManager.Inst.doorState.Value);
         Assert.NotNull(CatOn(GameCollections.DOOR_PLACE_NUM));
+        Assert.Same(CatOn(0), places[3].cat);
         Assert.False(CatManager.Inst.isCanGoTimer);
     }
 
@@ -164,6 +169,19 @@ public class GameTests : PlayTest
         Assert.True(held);
         Run("up 10 10");
         Assert.Equal(0, held.state.Value);
+    }
+
+    [Fact]
+    public void WarnedCatTappedToDanceStopsBlinking()
+    {
+        OpenGame();
+        var cat = CatOn(3);
+        Program.Wait(15.2f);
+        Assert.Equal(2, cat.state.Value);
+
+        Run("down 3 0.5", "up 3 0.5", "wait 0.2");
+        Assert.Equal(1, cat.state.Value);
+        Assert.Equal(1, cat.canvasGroup.alpha);
     }
 
     [Fact]
@@ -274,10 +292,12 @@ public class GameTests : PlayTest
     [Fact]
     public void LoadScreenOpensTheGameOnlyWhenTheBarIsFull()
     {
-        // Escape from the open shop leaves time stopped; the bar fills all the same.
+        // Escape from a lost game, with time stopped, starts Main with time running again.
         OpenGame();
-        Run("wait 1.1", "click shop", "key escape", "wait 0.1");
-        Assert.Equal(0, Time.timeScale);
+        Run("wait 20.2", "key escape", "wait 0.1");
+        Assert.Equal(1, Time.timeScale);
+        // The bar fills on unscaled time all the same.
+        Time.timeScale = 0;
 
         var bar = Find<LoadScreen>("load_screen").loadProgressImage;
         Run("click play", "wait 1");

@@ -214,7 +214,8 @@ namespace DG.Tweening
             tweens.Add(t);
         }
 
-        // Ids match by Equals. Kill stops without completing.
+        // Ids match by Equals, targets by reference (DOTween's targetOrId). Kill stops without
+        // completing.
         public static void Kill(object id)
         {
             Each(id, t => t.Kill());
@@ -228,7 +229,7 @@ namespace DG.Tweening
         static void Each(object id, Action<Tween> action)
         {
             foreach (var t in tweens.ToArray())
-                if (!t.dead && id != null && id.Equals(t.id))
+                if (!t.dead && id != null && (id.Equals(t.id) || ReferenceEquals(id, t.target)))
                     action(t);
         }
 
