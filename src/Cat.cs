@@ -164,7 +164,8 @@ public class Cat : MonoBehaviour
                 }
             }
 
-            yield return new WaitForSeconds(0.01f);
+            // Every frame, so each frame's delta is taken once.
+            yield return null;
 
         }
     }

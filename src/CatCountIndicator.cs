@@ -16,14 +16,13 @@ public class CatCountIndicator : MonoBehaviour
     public List<CatFace> faces;
 
     /// <summary>
-    /// Each enable adds another addedCat subscription in SetStart; the AddTo(this) ones are removed
-    /// only on destroy.
+    /// The subscriptions here and in SetStart end on disable, and each enable makes them again.
     /// </summary>
     private void OnEnable()
     {
         fullCount = GameCollections.Inst.places.Count;
         SetStart();
-        count.Pairwise().Subscribe(v =>
+        count.Pairwise().TakeUntilDisable(this).Subscribe(v =>
         {
             var procent = (float)v.Current / (float)fullCount;
             // Jumping from 0 to more than 1 snaps with no tween and no faces, like restoring a
@@ -54,7 +53,7 @@ public class CatCountIndicator : MonoBehaviour
             faces[i].img.rectTransform.DOAnchorPosX(Mathf.Lerp(pickerMoveXRange.x, pickerMoveXRange.y, faces[i].value) + Mathf.Lerp(offsetFacesMoveXRange.x, offsetFacesMoveXRange.y, faces[i].value), 0).SetUpdate(true);
         }
 
-        MessageBroker.Default.Receive<MsgBase>().Where(msg => msg.id == MsgID.addedCat).Subscribe(msg =>
+        MessageBroker.Default.Receive<MsgBase>().Where(msg => msg.id == MsgID.addedCat).TakeUntilDisable(this).Subscribe(msg =>
         {
             count.Value = GameCollections.Inst.cats.Count;
         }).AddTo(this);

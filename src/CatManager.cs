@@ -85,7 +85,7 @@ public class CatManager : MonoBehaviour
                 }
             }
 
-            yield return new WaitForSeconds(0.01f);
+            yield return null;
         }
     }
 

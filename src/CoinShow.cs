@@ -22,7 +22,7 @@ public class CoinShow : MonoBehaviour
 
     void OnEnable ()
     {
-        MessageBroker.Default.Receive<MsgBase>().Where(msg => msg.id == MsgID.showCoinSprite).Subscribe(msg =>
+        MessageBroker.Default.Receive<MsgBase>().Where(msg => msg.id == MsgID.showCoinSprite).TakeUntilDisable(this).Subscribe(msg =>
         {
             var id = (int)msg.data;
             var cat = GameCollections.Inst.GetCatWithId(id);

@@ -49,11 +49,11 @@ public class GameMode : MonoBehaviour
     {
         var coinVText = VTextValue.FindText("coin");
 
-        Setting.Inst.coin
+        Setting.Inst.coin.TakeUntilDisable(this)
             .Subscribe(v => coinVText.value.Value = v).AddTo(this);
         
         MessageBroker.Default.Receive<MsgBase>()
-            .Where(msg => msg.id == 2004)
+            .Where(msg => msg.id == 2004).TakeUntilDisable(this)
             .Subscribe(msg => 
             {
                 // Message 2004 carries a cat id; coins depend on that cat's cost: 0 is free, below
@@ -104,7 +104,7 @@ public class GameMode : MonoBehaviour
 
         // конец игры
         MessageBroker.Default.Receive<MsgBase>()
-            .Where(msg => msg.id == 2002)
+            .Where(msg => msg.id == 2002).TakeUntilDisable(this)
             .Subscribe(msg => {
                 var val = (int)msg.data;
 
@@ -115,7 +115,7 @@ public class GameMode : MonoBehaviour
         
         // вызов старта
         this.ObserveEveryValueChanged(x => x.animationStartScreenObj.activeInHierarchy)
-            .Where(b => !b)
+            .Where(b => !b).TakeUntilDisable(this)
             .Subscribe(_ => {
                 Resources.FindObjectsOfTypeAll<BAnimaScale>()
                     .Where(v => v.animationName == "shop")

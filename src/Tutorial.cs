@@ -105,7 +105,7 @@ public class Tutorial : MonoBehaviour
 
                 // One drag loop takes timeMove + timeShowMove, and the finger bob takes
                 // timeFinger, so the interval repeats the drag after it ends.
-                Observable.Interval(TimeSpan.FromSeconds(timeShowMove + timeFinger)).StartWith(0).Subscribe(__ =>      {
+                Observable.Interval(TimeSpan.FromSeconds(timeMove + timeShowMove + timeFinger)).StartWith(0).Subscribe(__ =>      {
                     Move(placeStart,placeEnd);
                 }).AddTo(tutorDis);          
 

@@ -40,7 +40,7 @@ public class VPool : MonoBehaviour
     void Awake()
     {
         poolList = new List<Pool>(poolSetupList);
-        VPoolItem.destroyVPoolItemEvent.Subscribe(RemoveItem);
+        VPoolItem.destroyVPoolItemEvent.Subscribe(RemoveItem).AddTo(this);
 
         if (timeAutoClearPool > 0)
         {

@@ -115,7 +115,12 @@ public class GameTests : PlayTest
         Assert.Same(first, CatOn(1));
         Assert.Equal(new Vector3(-1, 0, 0), first.transform.position);
 
-        Run("down 3 0.5", "drag 10 10", "up 10 10", "wait 0.3");
+        // Once let go, the cat heads back at once: its drag tween no longer pulls it away.
+        Run("down 3 0.5", "drag 10 10");
+        var released = Vector3.Distance(second.transform.position, new Vector3(3, 0, 0));
+        Run("up 10 10");
+        Assert.True(Vector3.Distance(second.transform.position, new Vector3(3, 0, 0)) < released);
+        Run("wait 0.3");
         Assert.Same(second, CatOn(3));
         Assert.Equal(new Vector3(3, 0, 0), second.transform.position);
     }
