@@ -203,6 +203,8 @@ public class CatManager : MonoBehaviour
         {
             GameObject instance = VLab.SpawnObj(pref.gameObject, place.transform, Vector3.zero, Vector3.one);
             var cat = instance.GetComponent<Cat>();
+            // The clone keeps the prefab's id; -1 keeps it from taking an id in the search below.
+            cat.id = -1;
             GameCollections.Inst.cats.Add(cat);
 
             // A negative catId means a new cat. Saved cats keep their id.

@@ -270,6 +270,8 @@ public class GameTests : PlayTest
     [Fact]
     public void PauseSavesTheRoomAndTheNextStartRestoresIt()
     {
+        // Cat 0 has left: the new cat takes the free id 0 and is restored with it.
+        SaveRoom((Cat.CodeName.bandit, 1, 3));
         OpenGame();
         var second = BringCatIn(-1);
         Setting.Inst.coin.Value = 7;
