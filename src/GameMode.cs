@@ -91,7 +91,8 @@ public class GameMode : MonoBehaviour
             {
                 VSound.Click();
                 CatManager.Inst.SaveProgress();
-                // Progress is saved before the scene is swapped; time runs again after a lose.
+                // Progress is saved before the scene is swapped; time stopped by a lose or the
+                // shop runs again.
                 Time.timeScale = 1;
                 SceneManager.LoadScene("Main");
                 AdmobController.SceneLoading();
