@@ -67,22 +67,23 @@ public class Cat : MonoBehaviour
         {
             if(place.cat != null)
             {
-                // Must read this.placeCat before line 86 overwrites it.
+                // Must read this.placeCat before it is overwritten below.
                 place.cat.placeCat = this.placeCat;
                 place.cat.KnowYourPlace();
             }
 
-            // Captured before reassignment, because after line 86 placeCat is the new place.
+            // Captured before reassignment, because afterwards placeCat is the new place.
             var num = this.placeCat.num;
             this.placeCat.cat = place.cat;
             this.placeCat = place;
             this.placeCat.cat = this;
 
-            // Leaving place 777 publishes 2001 with the new place number, then 2003 with 1.
-            if(num == 777)
+            // Leaving the door place publishes MSG_CAT_PLACE_OUT_DOOR with the new place number,
+            // then MSG_CAT_PLACE_IN_ROOM with 1.
+            if(num == GameCollections.DOOR_PLACE_NUM)
             {
-                MessageBroker.Default.Publish(MsgBase.Create(this, 2001, this.placeCat.num));
-                MessageBroker.Default.Publish(MsgBase.Create(this, 2003, 1));
+                MessageBroker.Default.Publish(MsgBase.Create(this, VShareData.MSG_CAT_PLACE_OUT_DOOR, this.placeCat.num));
+                MessageBroker.Default.Publish(MsgBase.Create(this, VShareData.MSG_CAT_PLACE_IN_ROOM, 1));
             }
         }
         KnowYourPlace();
@@ -135,8 +136,8 @@ public class Cat : MonoBehaviour
     {
         while (true)
         {
-            // Both timers are frozen while the cat sits at place 777.
-            if (this.placeCat != null && this.placeCat.num == 777)
+            // Both timers are frozen while the cat sits at the door place.
+            if (this.placeCat != null && this.placeCat.num == GameCollections.DOOR_PLACE_NUM)
             {
                 yield return new WaitForSeconds(0.01f);
                 continue;
@@ -149,7 +150,7 @@ public class Cat : MonoBehaviour
                 {
                     isGoDanceTimer = false;
                     this.state.Value = 0;
-                    MessageBroker.Default.Publish(MsgBase.Create(this, 2004, this.id));
+                    MessageBroker.Default.Publish(MsgBase.Create(this, VShareData.MSG_CAT_FINISHED_DANCE, this.id));
                 }
             }
 
@@ -209,12 +210,12 @@ public class Cat : MonoBehaviour
         this.isGoDanceTimer = true;
         this.isGoLeaveTimer = false;
 
-        MessageBroker.Default.Publish(MsgBase.Create(this, 2005, id));
+        MessageBroker.Default.Publish(MsgBase.Create(this, VShareData.MSG_CAT_START_DANCE, id));
     }
 
     void WarniningLeave()
     {
-        MessageBroker.Default.Publish(MsgBase.Create(this, 2006, id));
+        MessageBroker.Default.Publish(MsgBase.Create(this, VShareData.MSG_CAT_WARNING, id));
         StartCoroutine("CrtWarniningLeave");
     }
 
@@ -243,8 +244,8 @@ public class Cat : MonoBehaviour
 
     void Leave()
     {
-        // CatManager destroys the cat on 2002.
-        MessageBroker.Default.Publish(MsgBase.Create(this, 2002, id));
+        // CatManager destroys the cat on MSG_CAT_GO_AWAY.
+        MessageBroker.Default.Publish(MsgBase.Create(this, VShareData.MSG_CAT_GO_AWAY, id));
     }
 
 }

@@ -5,6 +5,7 @@ using Sirenix.OdinInspector;
 using UniRx;
 using UnityEngine;
 using VLB;
+using Sydaren;
 
 public class CatManager : MonoBehaviour
 {
@@ -37,7 +38,7 @@ public class CatManager : MonoBehaviour
         // Must run first, because the subscriptions and SetPlace read ds.
         Load();
 
-        // Skip(1) drops the emission made on subscribe. Door state 2 needs no door call.
+        // Skip(1) drops the emission made on subscribe. An open door needs no door call.
         this.doorState.Skip(1)
             .Subscribe(v =>
             {
@@ -45,7 +46,7 @@ public class CatManager : MonoBehaviour
                 {
                     case 0: Door.Inst.Close(); break;
                     case 1: Door.Inst.Bell(); break;
-                    case 2: break;
+                    case DoorState.doorOpen: break;
                 }
             })
             .AddTo(this);
@@ -93,7 +94,7 @@ public class CatManager : MonoBehaviour
     {
         //Хотим заспавнить кота если хватает места
         MessageBroker.Default.Receive<MsgBase>()
-            .Where(msg => msg.id == 1001)
+            .Where(msg => msg.id == VShareData.MSG_OPEN_DOOR)
             .Subscribe(msg =>
             {
                 //Берем коды бесплатных котов
@@ -125,18 +126,18 @@ public class CatManager : MonoBehaviour
             .AddTo(this);
 
         MessageBroker.Default.Receive<MsgBase>()
-            .Where(msg => msg.id == 2001)
+            .Where(msg => msg.id == VShareData.MSG_CAT_PLACE_OUT_DOOR)
             .Subscribe(msg =>
             {
                 var placeId = (int)msg.data;
-                // Published by Cat.SetPlace when a cat leaves place 777.
+                // Published by Cat.SetPlace when a cat leaves the door place.
                 SetStartTimer();
             })
             .AddTo(this);
 
         //Уходит кот
         MessageBroker.Default.Receive<MsgBase>()
-            .Where(msg => msg.id == 2002)
+            .Where(msg => msg.id == VShareData.MSG_CAT_GO_AWAY)
             .Subscribe(msg =>
             {
                 var catId = (int)msg.data;
@@ -149,7 +150,7 @@ public class CatManager : MonoBehaviour
 
         //Выбрал платного кота в магазин, добавляю в список очереди, в которых порядок появления в дверь
         MessageBroker.Default.Receive<MsgBase>()
-            .Where(msg => msg.id == 3002)
+            .Where(msg => msg.id == VShareData.MSG_CAT_UNLOCK)
             .Subscribe(msg =>
             {
                 var codeName = (Cat.CodeName)msg.data;
@@ -160,7 +161,7 @@ public class CatManager : MonoBehaviour
 
         //Купил кота, добавляю в список очереди, в которых порядок появления в дверь
         MessageBroker.Default.Receive<MsgBase>()
-            .Where(msg => msg.id == 3001)
+            .Where(msg => msg.id == VShareData.MSG_CAT_BUY)
             .Subscribe(msg =>
             {
                 var codeName = (Cat.CodeName)msg.data;
@@ -180,7 +181,7 @@ public class CatManager : MonoBehaviour
         foreach (var c in this.ds.catList)
             SpawnCat(c.codeName, c.placeNum, c.catId);
 
-        MessageBroker.Default.Publish(MsgBase.Create(this, 2003, this.ds.catList.Count));
+        MessageBroker.Default.Publish(MsgBase.Create(this, VShareData.MSG_CAT_PLACE_IN_ROOM, this.ds.catList.Count));
     }
 
     ///<summary>Спавним кота у двери</summary>
@@ -262,7 +263,7 @@ public class CatManager : MonoBehaviour
             Destroy(cat.gameObject);
 
             // Published only when a scene cat was found.
-            MessageBroker.Default.Publish(MsgBase.Create(this, 2003, -1));
+            MessageBroker.Default.Publish(MsgBase.Create(this, VShareData.MSG_CAT_PLACE_IN_ROOM, -1));
         }
     }
 
@@ -274,7 +275,7 @@ public class CatManager : MonoBehaviour
 
             //Находим и удаляем в сохранениях котов в такими не правильными номерами мест и catId
             loadDs.catList
-                .Where(v => v.placeNum == 777 || v.catId == -1)
+                .Where(v => v.placeNum == GameCollections.DOOR_PLACE_NUM || v.catId == -1)
                 .ToList()
                 .ForEach(v => loadDs.catList.Remove(v));
 

@@ -53,10 +53,10 @@ public class GameMode : MonoBehaviour
             .Subscribe(v => coinVText.value.Value = v).AddTo(this);
         
         MessageBroker.Default.Receive<MsgBase>()
-            .Where(msg => msg.id == 2004).TakeUntilDisable(this)
+            .Where(msg => msg.id == VShareData.MSG_CAT_FINISHED_DANCE).TakeUntilDisable(this)
             .Subscribe(msg => 
             {
-                // Message 2004 carries a cat id; coins depend on that cat's cost: 0 is free, below
+                // The message carries a cat id; coins depend on that cat's cost: 0 is free, below
                 // 0 is unlocked by ads, above 0 is unlocked by coins.
                 var id = (int)msg.data;
                 var cat = GameCollections.Inst.GetCatWithId(id);
@@ -105,7 +105,7 @@ public class GameMode : MonoBehaviour
 
         // конец игры
         MessageBroker.Default.Receive<MsgBase>()
-            .Where(msg => msg.id == 2002).TakeUntilDisable(this)
+            .Where(msg => msg.id == VShareData.MSG_CAT_GO_AWAY).TakeUntilDisable(this)
             .Subscribe(msg => {
                 var val = (int)msg.data;
 

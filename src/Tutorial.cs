@@ -3,6 +3,7 @@ using System;
 using System.Linq;
 using UniRx;
 using UnityEngine;
+using Sydaren;
 
 /// <summary>
 /// Finger guide driven by a saved step 0-5; 6 means finished and removes the overlay for good.
@@ -80,7 +81,7 @@ public class Tutorial : MonoBehaviour
                 Move(anyCat.transform.position);
             }).AddTo(tutorDis);
 
-            MessageBroker.Default.Receive<MsgBase>().Where(msg => msg.id == 2005).Take(1).Subscribe(msg =>           {
+            MessageBroker.Default.Receive<MsgBase>().Where(msg => msg.id == VShareData.MSG_CAT_START_DANCE).Take(1).Subscribe(msg =>           {
                 state.Value++;          
             }).AddTo(tutorDis);
         }
@@ -89,7 +90,7 @@ public class Tutorial : MonoBehaviour
             CatManager.Inst.doorState.Where(v => v == 1).Take(1).Subscribe(_ =>{               
                 Show(true, timeMove);
                 Move(Door.Inst.doorBtn.transform.position);
-                MessageBroker.Default.Receive<MsgBase>().Where(msg => msg.id == 1001).Take(1).Subscribe(msg =>{
+                MessageBroker.Default.Receive<MsgBase>().Where(msg => msg.id == VShareData.MSG_OPEN_DOOR).Take(1).Subscribe(msg =>{
                     state.Value++;
                 }).AddTo(tutorDis);             
             }).AddTo(tutorDis);
@@ -97,7 +98,7 @@ public class Tutorial : MonoBehaviour
 
         if (state.Value == 2)
         {
-            CatManager.Inst.doorState.Where(v => v == 2).Take(1).Subscribe(_ =>
+            CatManager.Inst.doorState.Where(v => v == DoorState.doorOpen).Take(1).Subscribe(_ =>
             {           
                 Show(true, 0f);
                 var placeStart = Door.Inst.doorPlaceCat.transform.position;
@@ -109,7 +110,7 @@ public class Tutorial : MonoBehaviour
                     Move(placeStart,placeEnd);
                 }).AddTo(tutorDis);          
 
-                MessageBroker.Default.Receive<MsgBase>().Where(msg => msg.id == 2001).Take(1).Subscribe(msg =>
+                MessageBroker.Default.Receive<MsgBase>().Where(msg => msg.id == VShareData.MSG_CAT_PLACE_OUT_DOOR).Take(1).Subscribe(msg =>
                 {
                     state.Value++;
                 }).AddTo(tutorDis);

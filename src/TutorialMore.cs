@@ -56,9 +56,9 @@ public class TutorialMore : MonoBehaviour
         // Only steps below 3 listen; step 3 has just destroyed the overlay.
         if (state.Value <= 2)
         {
-            // Waits for message 2006, whose data is taken as an int cat id, then points at that
+            // Waits for MSG_CAT_WARNING, whose data is taken as an int cat id, then points at that
             // cat.
-            MessageBroker.Default.Receive<MsgBase>().Where(msg => msg.id == 2006).Take(1).Subscribe(msg =>
+            MessageBroker.Default.Receive<MsgBase>().Where(msg => msg.id == VShareData.MSG_CAT_WARNING).Take(1).Subscribe(msg =>
             {
                 int id = (int)msg.data;
                 var anyCat = GameCollections.Inst.GetCatWithId(id);
@@ -66,7 +66,7 @@ public class TutorialMore : MonoBehaviour
                 Show(true);
 
                 // Cat state 1 advances the step; state 3 rebuilds the current step, which drops
-                // this subscription and waits for a new 2006.
+                // this subscription and waits for a new warning.
                 anyCat.state.Subscribe(v => 
                 {
                     print("tut");
