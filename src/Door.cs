@@ -27,7 +27,7 @@ public class Door : MonoBehaviour
         {
             // The door button appears only after Bell; clicking hides it so the door opens once
             // per ring.
-            MessageBroker.Default.Publish<MsgBase>(MsgBase.Create(this, MsgID.openDoorFump, true));
+            MessageBroker.Default.Publish<MsgBase>(MsgBase.Create(this, MsgID.openDoor, true));
             doorBtn.gameObject.SetActive(false);
             VSound.Play("open_door");
 

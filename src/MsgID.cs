@@ -3,7 +3,7 @@
 /// </summary>
 public static class MsgID
 {
-    public const int openDoorFump = VShareData.MSG_OPEN_DOOR;
+    public const int openDoor = VShareData.MSG_OPEN_DOOR;
     public const int addedCat = VShareData.MSG_CAT_PLACE_IN_ROOM;
     public const int showCoinSprite = VShareData.MSG_CAT_FINISHED_DANCE;
     public const int buyWithCoin = VShareData.MSG_CAT_BUY;

@@ -28,9 +28,9 @@ public class Tutorial : MonoBehaviour
             return;
         }
         Show(false);
-        Invoke("SSSTart", 1);
+        Invoke("StartTutorial", 1);
     }
-    void SSSTart()
+    void StartTutorial()
     {
         // Resuming mid-shop is not supported: any saved step 4 or 5 restarts at step 3, while 6
         // (finished) is kept.

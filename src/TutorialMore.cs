@@ -26,9 +26,9 @@ public class TutorialMore : MonoBehaviour
             return;
         }
         Show(false);
-        Invoke("SSSTart", 1);
+        Invoke("StartTutorial", 1);
     }
-    void SSSTart()
+    void StartTutorial()
     {
         state.Subscribe(v =>
         {

@@ -100,7 +100,7 @@ public class VAdsPopup : MonoBehaviour
         }
         // The ad answers through getResult: a finished video confirms, any other answer closes.
         getResult.Where(x => x == Ads.ShowResult.Finished).Take(1).Subscribe(_ => eventOk.OnNext(true)).AddTo(disPopup);
-        getResult.Where(x => x != Ads.ShowResult.Finished).Take(1).Subscribe(jn).AddTo(disPopup);
+        getResult.Where(x => x != Ads.ShowResult.Finished).Take(1).Subscribe(AdNotFinished).AddTo(disPopup);
         AdmobController.ShowRewardedVideo(getResult);
     }
 
@@ -153,7 +153,7 @@ public class VAdsPopup : MonoBehaviour
             gameObject.SetActive(false);
         }
     }
-    void jn(Ads.ShowResult x)
+    void AdNotFinished(Ads.ShowResult x)
     {
         gameObject.SetActive(false);
     }

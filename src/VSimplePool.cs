@@ -22,9 +22,9 @@ public class VSimplePool : MonoBehaviour
         }
     }
 
-    public static GameObject Take(string namPol, bool isActive = false)
+    public static GameObject Take(string namePool, bool isActive = false)
     {
-        VSimplePool sPool = Resources.FindObjectsOfTypeAll<VSimplePool>().FirstOrDefault(x => x.namePool == namPol && x.gameObject.scene.name != null);
+        VSimplePool sPool = Resources.FindObjectsOfTypeAll<VSimplePool>().FirstOrDefault(x => x.namePool == namePool && x.gameObject.scene.name != null);
 
         GameObject go = null;
         for (int i = 0; i < sPool.path.childCount; i++)
