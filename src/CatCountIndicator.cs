@@ -24,7 +24,7 @@ public class CatCountIndicator : MonoBehaviour
         SetStart();
         count.Pairwise().TakeUntilDisable(this).Subscribe(v =>
         {
-            var procent = (float)v.Current / (float)fullCount;
+            var procent = (float)v.Current / fullCount;
             // Jumping from 0 to more than 1 snaps with no tween and no faces, like restoring a
             // saved board; 0 to 1 still animates.
             var t = v.Previous == 0 && v.Current > 1 ? 0f : .5f;
@@ -37,7 +37,7 @@ public class CatCountIndicator : MonoBehaviour
             {
                 // A face fires only when the fill crosses its threshold upward; for example 0.5
                 // fires from 4/10 to 5/10 but not from 5/10 to 6/10.
-                if (procent >= f.value && (float)v.Previous / (float)fullCount < f.value)
+                if (procent >= f.value && (float)v.Previous / fullCount < f.value)
                 {
                     Show(f);
                 }

@@ -129,7 +129,6 @@ public class CatManager : MonoBehaviour
             .Where(msg => msg.id == VShareData.MSG_CAT_PLACE_OUT_DOOR)
             .Subscribe(msg =>
             {
-                var placeId = (int)msg.data;
                 // Published by Cat.SetPlace when a cat leaves the door place.
                 SetStartTimer();
             })

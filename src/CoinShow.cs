@@ -53,12 +53,12 @@ public class CoinShow : MonoBehaviour
         img.transform.DOScale(1, timeProcentAnimaList[0] * Stats.Inst.stats.coinAnimationTime);
         // The rise is relative and spans the full animation time while the fades overlap it.
         img.rectTransform.DOLocalMoveY(200, Stats.Inst.stats.coinAnimationTime).SetEase(Ease.Linear).SetRelative();
-        img.DOFade(1, timeProcentAnimaList[0] * Stats.Inst.stats.coinAnimationTime).OnComplete((() =>
+        img.DOFade(1, timeProcentAnimaList[0] * Stats.Inst.stats.coinAnimationTime).OnComplete(() =>
         {
             img.DOFade(0, timeProcentAnimaList[2] * Stats.Inst.stats.coinAnimationTime).SetDelay(timeProcentAnimaList[1] * Stats.Inst.stats.coinAnimationTime).OnComplete(() =>
             {
                 img.gameObject.SetActive(false);
             });
-        }));
+        });
     }
 }

@@ -107,8 +107,6 @@ public class GameMode : MonoBehaviour
         MessageBroker.Default.Receive<MsgBase>()
             .Where(msg => msg.id == VShareData.MSG_CAT_GO_AWAY).TakeUntilDisable(this)
             .Subscribe(msg => {
-                var val = (int)msg.data;
-
                 // Lost when no cats are left, or when the only one left stands at the door.
                 if (GameCollections.Inst.cats.Count == 0 || (GameCollections.Inst.cats .Count == 1 && GameCollections.Inst.cats[0].placeCat.num == GameCollections.DOOR_PLACE_NUM))
                     LoseShow();

@@ -33,7 +33,7 @@ public class HandUpDance : MonoBehaviour
 
             var angle = Random.Range(-15f, 15f);
 
-            rect.transform.DORotate(Vector3.forward * (angle), t).SetEase(Ease.OutBack).SetId(name);
+            rect.transform.DORotate(Vector3.forward * angle, t).SetEase(Ease.OutBack).SetId(name);
             // Two yoyo loops at half the cycle each go up and back within t, so the rect returns
             // to its start before the next cycle.
             rect.DOAnchorPosY(VLab.GetRandInRange(rangeMoveYV2), t * 0.5f, false).SetEase(animationEase).SetLoops(2, LoopType.Yoyo).SetId(name);

@@ -29,6 +29,5 @@ public class Stats : MonoBehaviour
         }
         else
             Destroy(gameObject);
-        return;
     }
 }

@@ -74,7 +74,7 @@ public class VAnimator : MonoBehaviour
                     if (loopCount != 0 && currentLoopCount >= loopCount)
                     {
                         DOTweenModuleUI.DOFade(image, 0, 0.2f);
-                        Observable.Timer(System.TimeSpan.FromSeconds((0.2f)))
+                        Observable.Timer(System.TimeSpan.FromSeconds(0.2f))
                             .Subscribe(__ =>
                             {
                                 gameObject.SetActive(false);

@@ -161,7 +161,7 @@ public class VSound  :MonoBehaviour
 
     public static bool IsPlaying(string clipName)
     {
-        return (clips.Any(x => x.clipName == clipName && x.source.isPlaying) == true);
+        return clips.Any(x => x.clipName == clipName && x.source.isPlaying);
     }
 
     /// <summary>
@@ -195,7 +195,7 @@ public class VSound  :MonoBehaviour
         var clip = clips.FirstOrDefault(x => x.clipName == clipName);
         if (clip != null)
         {
-            var tween = DOVirtual.Float(start, end, time, (x) => clip.source.volume = x).SetEase(Ease.Linear);
+            DOVirtual.Float(start, end, time, (x) => clip.source.volume = x).SetEase(Ease.Linear);
         }
     }
 
@@ -248,7 +248,7 @@ public class VSound  :MonoBehaviour
     public static void DestroyAllSounds()
     {
         // Only entries created with destroy true are removed; the others stay in the pool.
-        var destList = clips.FindAll((x => x.destroy));
+        var destList = clips.FindAll(x => x.destroy);
         // Iterates over a copy, so removing entries from clips here does not disturb the loop.
         for (int i = 0; i < destList.Count; i++)
         {

@@ -58,7 +58,7 @@ public class VTouchPad : MonoBehaviour
             {
                 // Forced notify lets a repeat tap at the same point still fire; drag uses a plain
                 // set, so identical positions are not repeated.
-                downPos.SetValueAndForceNotify((Vector2)worldPointDown);
+                downPos.SetValueAndForceNotify(worldPointDown);
             }
             else
             {
@@ -103,7 +103,7 @@ public class VTouchPad : MonoBehaviour
 
             if (isGlobalPosition)
             {
-                upPos.SetValueAndForceNotify((Vector2)worldPointDown);
+                upPos.SetValueAndForceNotify(worldPointDown);
             }
             else
             {

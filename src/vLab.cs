@@ -97,9 +97,9 @@ public static class VLab
         {
             case 0: return time.ToString("0");
             // Format 1 is mm:ss, e.g. 125.7 gives "02:05"; minutes are not capped at 59.
-            case 1: return (Mathf.Floor(time / 60f)).ToString("00") + ":" + (((int)time / 1) % 60).ToString("00");
+            case 1: return Mathf.Floor(time / 60f).ToString("00") + ":" + ((int)time % 60).ToString("00");
             // Format 2 adds hundredths, e.g. 125.7 gives "02:05:70".
-            case 2: return (Mathf.Floor(time / 60f)).ToString("00") + ":" + (((int)time / 1) % 60).ToString("00") + ":" + ((time % 1f) * 100).ToString("00");
+            case 2: return Mathf.Floor(time / 60f).ToString("00") + ":" + ((int)time % 60).ToString("00") + ":" + ((time % 1f) * 100).ToString("00");
 
             default: return time.ToString();
         }
