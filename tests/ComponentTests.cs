@@ -11,7 +11,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Jobs 19-26: the project's components on objects in the loaded scene, and its calls as callers make them.
+/// The project's components on objects in the loaded scene, and its calls as callers make them.
 /// </summary>
 public class ComponentTests : PlayTest
 {
@@ -47,7 +47,6 @@ public class ComponentTests : PlayTest
         return log.ToString();
     }
 
-    // Job 19
     [Fact]
     public void SoundPlaysPooledClipsAndFollowsTheToggles()
     {
@@ -100,7 +99,6 @@ public class ComponentTests : PlayTest
         Assert.Equal(sources, Resources.FindObjectsOfTypeAll<VSound>().Count(v => v.name == "coin"));
     }
 
-    // Job 20
     [Theory]
     [InlineData("ru_RU.UTF-8", "Да", "Текст\n2", "Не хватает <b>30</b> монет.\nПосмотреть рекламу и получить <b>100</b> монет?", "Босс")]
     [InlineData("en_US.UTF-8", "Yes", "Text", "Not enough <b>30</b> coins.\nView ads and get <b>100</b> coins?", "Boss")]
@@ -130,7 +128,7 @@ public class ComponentTests : PlayTest
         }
     }
 
-    // Job 21: BAnimaFade, BAnimaScale, BAnimaMove
+    // BAnimaFade, BAnimaScale, BAnimaMove
     [Fact]
     public void BAnimaShowAndHide()
     {
@@ -177,7 +175,7 @@ public class ComponentTests : PlayTest
         Assert.Empty(Engine.exceptions);
     }
 
-    // Job 21: HandUpDance, LightLineAnimation, TVAnimation, VAnimator
+    // HandUpDance, LightLineAnimation, TVAnimation, VAnimator
     [Fact]
     public void LoopingAnimationsRunTheirCycles()
     {
@@ -249,7 +247,7 @@ public class ComponentTests : PlayTest
         });
     }
 
-    // Job 21: VStateAnimator by name
+    // VStateAnimator by name
     [Fact]
     public void StateAnimatorPlaysAndSetsByName()
     {
@@ -289,7 +287,7 @@ public class ComponentTests : PlayTest
         Assert.Equal(1 + x / 10, anim.transform.localScale.x, 3);
     }
 
-    // Job 21: DownPushText, Vfps, VToast
+    // DownPushText, Vfps, VToast
     [Fact]
     public void PushTextFpsAndToast()
     {
@@ -327,7 +325,6 @@ public class ComponentTests : PlayTest
         Assert.Empty(Engine.exceptions);
     }
 
-    // Job 22
     static VPool MakePool(float autoClear, bool notDestroy = false)
     {
         var prefab = new GameObject("bullet");
@@ -403,7 +400,6 @@ public class ComponentTests : PlayTest
         Assert.Equal(removed ? 0 : 1, VPool.poolList[0].items.Count);
     }
 
-    // Job 23
     [Fact]
     public void VLabWorksOnSceneObjects()
     {
@@ -482,7 +478,6 @@ public class ComponentTests : PlayTest
         Assert.Equal(number, VLab.StringFloat(source));
     }
 
-    // Job 24
     [Fact]
     public void SerializerSavesAndLoadsADataSave()
     {
@@ -497,7 +492,6 @@ public class ComponentTests : PlayTest
         Assert.Null(PlayerPrefsSerializer.Load<DataSave>("missing"));
     }
 
-    // Job 25
     [Fact]
     public void RxTimersRunOnTheScaledClock()
     {
@@ -517,7 +511,6 @@ public class ComponentTests : PlayTest
         Assert.Empty(Engine.exceptions);
     }
 
-    // Job 26
     [Fact]
     public void SettingOpensLocksAndCostsItems()
     {
