@@ -91,7 +91,7 @@ public class VStateAnimator : MonoBehaviour
     {
         // FindObjectsOfTypeAll also returns inactive objects and assets; activeInHierarchy keeps
         // only active ones.
-        var v = Resources.FindObjectsOfTypeAll<VStateAnimator>().ToList().Where(x => x.isScene == true).ToList().FindAll(x => x.nameObj == nameAnim && x.gameObject.activeInHierarchy);
+        var v = Resources.FindObjectsOfTypeAll<VStateAnimator>().ToList().Where(x => x.isScene).ToList().FindAll(x => x.nameObj == nameAnim && x.gameObject.activeInHierarchy);
         foreach (var item in v)
         {
             item.stateValue.Value = valueAnim;
@@ -101,7 +101,7 @@ public class VStateAnimator : MonoBehaviour
     ///Запустить анимацию
     public static void PlayAnima(string nameAnim, float time, float start, float end, Ease easy = Ease.Linear, bool isCurrentPos = true)
     {
-        var v = Resources.FindObjectsOfTypeAll<VStateAnimator>().ToList().Where(x => x.isScene == true).ToList().FindAll(x => x.nameObj == nameAnim && x.gameObject.activeInHierarchy);
+        var v = Resources.FindObjectsOfTypeAll<VStateAnimator>().ToList().Where(x => x.isScene).ToList().FindAll(x => x.nameObj == nameAnim && x.gameObject.activeInHierarchy);
         foreach (var item in v)
         {
             item.TweenAnimator(time, start, end, easy, isCurrentPos);
@@ -109,6 +109,6 @@ public class VStateAnimator : MonoBehaviour
     }
     public static VStateAnimator FindAnimator(string nameAnim)
     {
-        return Resources.FindObjectsOfTypeAll<VStateAnimator>().ToList().Where(x => x.isScene == true).ToList().FirstOrDefault(x => x.nameObj == nameAnim);
+        return Resources.FindObjectsOfTypeAll<VStateAnimator>().ToList().Where(x => x.isScene).ToList().FirstOrDefault(x => x.nameObj == nameAnim);
     }
 }
